@@ -1,0 +1,12 @@
+namespace SolleRex.Screen
+{
+    /// <summary>
+    /// MenuScreen passes this unchanged to each MenuEntry.Draw.
+    /// </summary>
+    public enum MenuEntryAlignment
+    {
+        Left,
+        Center,
+        Right
+    }
+}
