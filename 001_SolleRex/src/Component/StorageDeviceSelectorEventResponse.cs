@@ -11,6 +11,7 @@ namespace SolleRex.Component
     {
         None,
         Prompt,
-        Force
+        Force,
+        TryAgain
     }
 }

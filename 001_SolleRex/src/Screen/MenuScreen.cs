@@ -213,6 +213,15 @@ namespace SolleRex.Screen
                         entry.Scale = 1 + pulsate * 0.05f * entry.SelectionFade;
                     }
                 }
+
+                if ((Effects & MenuEffects.ScaleIn) == MenuEffects.ScaleIn)
+                {
+                    // Entries grow from nothing to full size as the screen comes on.
+                    foreach (MenuEntry entry in MenuEntries)
+                    {
+                        entry.Scale = 1 - TransitionPosition;
+                    }
+                }
             }
 
             // Draw each menu entry in turn.

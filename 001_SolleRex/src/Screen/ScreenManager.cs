@@ -268,7 +268,7 @@ namespace SolleRex.Screen
 
             // The alpha is cast to byte, so only 0 to 255 fades as expected. Background must be
             // set, since it is the texture tinted black.
-            SpriteBatch.Draw(Background, new Rectangle(0, 0, viewport.Width, viewport.Height), new Color(0, 0, 0, (byte)alpha));
+            SpriteBatch.Draw(Background, new Rectangle(0, 0, viewport.Width, viewport.Height), new Color((byte)0, (byte)0, (byte)0, (byte)alpha));
 
             SpriteBatch.End();
         }

@@ -14,7 +14,7 @@ namespace Immunogen.Actors
     /// <summary>
     /// A HUD drawable game component showing the player's remaining syringes.
     /// </summary>
-    public class LifeGauge : DrawableGameComponent
+    public class LifeGauge : SolleRex.Component.DrawableGameComponent
     {
         #region Fields
 

@@ -14,7 +14,7 @@ namespace Immunogen.Actors
     /// <summary>
     /// An animated pointer component that the player moves to pick up capsules.
     /// </summary>
-    public class Pointer : DrawableGameComponent
+    public class Pointer : SolleRex.Component.DrawableGameComponent
     {
         /// <summary>
         /// While a capsule is held the pointer collides as that capsule; otherwise the sprite box

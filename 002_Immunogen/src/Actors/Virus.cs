@@ -2,7 +2,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 using SolleRex.Animation;
-using SolleRex.Collision;
 using SolleRex.Component;
 
 namespace Immunogen.Actors
@@ -11,7 +10,7 @@ namespace Immunogen.Actors
     /// This is the "virus" component. It animates the virus and shows the
     /// sprite matching its current state.
     /// </summary>
-    public class Virus : DrawableGameComponent
+    public class Virus : SolleRex.Component.DrawableGameComponent
     {
         #region Constants
 

@@ -11,7 +11,7 @@ using SolleRex.Audio;
 using SolleRex.Component;
 using SolleRex.Input;
 using SolleRex.Screen;
-using SolleRex.Utility;
+using SolleRex.Utilities;
 
 using Immunogen.Actors;
 using Immunogen.Components;

@@ -140,7 +140,7 @@ namespace Immunogen.Screens
 
                 // TransitionAlpha goes into the alpha channel, so the text fades along with the
                 // screen's transition.
-                Color color = new Color(255, 255, 255, TransitionAlpha);
+                Color color = new Color((byte)255, (byte)255, (byte)255, TransitionAlpha);
 
                 // Draw the text.
                 spriteBatch.Begin();

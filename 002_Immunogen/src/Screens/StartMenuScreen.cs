@@ -1,7 +1,6 @@
 using System;
 
 using Microsoft.Xna.Framework;
-using Microsoft.Xna.Framework.Net;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.GamerServices;
@@ -10,7 +9,7 @@ using SolleRex.Audio;
 using SolleRex.Component;
 using SolleRex.Input;
 using SolleRex.Screen;
-using SolleRex.Utility;
+using SolleRex.Utilities;
 
 using Immunogen.Resources;
 using Immunogen.Layers;
