@@ -74,6 +74,7 @@ namespace SolleRex
             Graphics.PreferredBackBufferWidth = PreferredBackBufferWidth;
             Graphics.PreferredBackBufferHeight = PreferredBackBufferHeight;
             Graphics.PreferMultiSampling = true;
+            Graphics.PreparingDeviceSettings += new System.EventHandler<PreparingDeviceSettingsEventArgs>(Graphics_PreparingDeviceSettings);
             Graphics.IsFullScreen = true;
 
             GameServices = new GamerServicesComponent(this);
@@ -81,6 +82,16 @@ namespace SolleRex
 
             ScreenManager = new ScreenManager(this);
             Components.Add(ScreenManager);
+        }
+
+        /// <summary>
+        /// MonoGame's OpenGL device asks the window for 32 samples when multisampling is preferred,
+        /// more than drivers offer, and then no device can be made. 4 samples is what that device
+        /// itself takes as its most.
+        /// </summary>
+        private void Graphics_PreparingDeviceSettings(object sender, PreparingDeviceSettingsEventArgs e)
+        {
+            e.GraphicsDeviceInformation.PresentationParameters.MultiSampleCount = 4;
         }
 
         protected override void Initialize()
