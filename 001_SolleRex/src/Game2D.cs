@@ -35,6 +35,7 @@ namespace SolleRex
         private SpriteBatch spriteBatch = null;
         private ScreenManager screenManager = null;
         private GamerServicesComponent gameServices = null;
+        private KeyboardState lastKeyboardState;
 
         protected GraphicsDeviceManager Graphics
         {
@@ -123,10 +124,13 @@ namespace SolleRex
 
         protected override void Update(GameTime gameTime)
         {   
-            if (Keyboard.GetState().IsKeyDown(Keys.F5))
+            // Only a new press of F5 toggles, so a key held over several frames toggles once.
+            KeyboardState keyboardState = Keyboard.GetState();
+            if (keyboardState.IsKeyDown(Keys.F5) && lastKeyboardState.IsKeyUp(Keys.F5))
             {
                 Graphics.ToggleFullScreen();
             }
+            lastKeyboardState = keyboardState;
 
             base.Update(gameTime);
         }
