@@ -52,6 +52,17 @@ namespace Immunogen.Tests
             }
         }
 
+        protected override void Dispose(bool disposing)
+        {
+            base.Dispose(disposing);
+
+            // MonoGame shuts OpenAL down with the game but still counts it as started, so the next
+            // game of the run would have no sound system.
+            typeof(Microsoft.Xna.Framework.Audio.SoundEffect)
+                .GetField("_systemState", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)
+                .SetValue(null, 0);
+        }
+
         public T Find<T>() where T : GameScreen
         {
             return Screens.GetScreens().OfType<T>().LastOrDefault();
@@ -149,20 +160,9 @@ namespace Immunogen.Tests
         {
             Run(() =>
             {
-                try
+                using (TestGame game = new TestGame())
                 {
-                    using (TestGame game = new TestGame())
-                    {
-                        test(game);
-                    }
-                }
-                finally
-                {
-                    // MonoGame shuts OpenAL down with the game but still counts it as started, so
-                    // the next game of the run would have no sound system.
-                    typeof(Microsoft.Xna.Framework.Audio.SoundEffect)
-                        .GetField("_systemState", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)
-                        .SetValue(null, 0);
+                    test(game);
                 }
             });
         }
