@@ -82,13 +82,18 @@ namespace Immunogen.Tests
 
         public void Press(params Keys[] keys)
         {
+            Focused.HandleInput(KeyInput(keys));
+            Step();
+        }
+
+        public static InputState KeyInput(params Keys[] keys)
+        {
             InputState input = new InputState();
             for (int i = 0; i < InputState.MaxInputs; i++)
             {
                 input.CurrentKeyboardStates[i] = new KeyboardState(keys);
             }
-            Focused.HandleInput(input);
-            Step();
+            return input;
         }
 
         public void Press(Buttons button, PlayerIndex player = PlayerIndex.One)

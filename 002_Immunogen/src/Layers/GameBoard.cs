@@ -860,9 +860,8 @@ namespace Immunogen.Layers
             }
 
             #region Check viruses defeated and display next level screen
-            // Check if enough viruses have been killed to move to the next level. Overlapping
-            // viruses can die together, so the count may pass the target in one step.
-            if (virusesKilledInLevel >= virusesNeededToKillInLevel)
+            // Check if enough viruses have been killed to move to the next level
+            if (virusesKilledInLevel == virusesNeededToKillInLevel)
             {
                 #region Show next version or buy screen if application is in trial mode
                 // In trial mode the level never advances, so the kill count stays equal to the
