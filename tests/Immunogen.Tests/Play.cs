@@ -52,14 +52,29 @@ namespace Immunogen.Tests
             Assert.False(Board.IsLevelScreenVisible);
         }
 
+        /// <summary>
+        /// A private field of the owner's class or of a class it derives from.
+        /// </summary>
+        static FieldInfo FieldInfo(object owner, string name)
+        {
+            for (System.Type type = owner.GetType(); ; type = type.BaseType)
+            {
+                FieldInfo field = type.GetField(name, BindingFlags.NonPublic | BindingFlags.Instance);
+                if (field != null)
+                {
+                    return field;
+                }
+            }
+        }
+
         public static T Field<T>(object owner, string name)
         {
-            return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
+            return (T)FieldInfo(owner, name).GetValue(owner);
         }
 
         public static void SetField(object owner, string name, object value)
         {
-            owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(owner, value);
+            FieldInfo(owner, name).SetValue(owner, value);
         }
 
         public Immunogen.Actors.Pointer Pointer { get { return Field<Immunogen.Actors.Pointer>(Board, "pointer"); } }
