@@ -32,6 +32,12 @@ namespace Immunogen.Tests
             get { return ScreenManager; }
         }
 
+        public bool IsFullScreen
+        {
+            get { return Graphics.IsFullScreen; }
+        }
+
+
         public void Step(double seconds = Frame)
         {
             TimeSpan elapsed = TimeSpan.FromSeconds(seconds);
