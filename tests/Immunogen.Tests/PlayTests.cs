@@ -249,6 +249,14 @@ namespace Immunogen.Tests
                 Assert.Same(play.Screen, game.Focused);
                 Assert.False(play.Board.IsPaused);
 
+                // So does a pad that was connected and is gone.
+                SolleRex.Input.InputState unplugged = new SolleRex.Input.InputState();
+                unplugged.GamePadWasConnected[0] = true;
+                game.Focused.HandleInput(unplugged);
+                Assert.IsType<PauseMenuScreen>(game.Focused);
+                game.Press(Keys.Escape);
+                Assert.Same(play.Screen, game.Focused);
+
                 // Start pauses too; Kills shows the memory screen, continue goes back.
                 game.Press(Buttons.Start);
                 game.Press(Keys.Down);

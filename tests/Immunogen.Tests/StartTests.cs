@@ -1,3 +1,4 @@
+using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
 using SolleRex.Component;
@@ -30,11 +31,13 @@ namespace Immunogen.Tests
         {
             GameRunner.Run(game =>
             {
-                game.ToMainMenu();
+                game.ToStartMenu();
+                game.Press(Buttons.Start);
+                game.Run(1);
 
                 Assert.IsType<MainMenuScreen>(game.Focused);
                 Assert.Null(game.Find<StartMenuScreen>());
-                Assert.Equal(System.Environment.UserName, Gamer.SignedInGamers[Microsoft.Xna.Framework.PlayerIndex.One].Gamertag);
+                Assert.Equal(System.Environment.UserName, Gamer.SignedInGamers[PlayerIndex.One].Gamertag);
                 StorageDeviceManager storage = (StorageDeviceManager)game.Services.GetService(typeof(StorageDeviceManager));
                 Assert.True(storage.Device.IsConnected);
             });
