@@ -92,7 +92,8 @@ namespace SolleRex
         /// </summary>
         private void Graphics_PreparingDeviceSettings(object sender, PreparingDeviceSettingsEventArgs e)
         {
-            e.GraphicsDeviceInformation.PresentationParameters.MultiSampleCount = 4;
+            PresentationParameters parameters = e.GraphicsDeviceInformation.PresentationParameters;
+            parameters.MultiSampleCount = System.Math.Min(parameters.MultiSampleCount, 4);
         }
 
         protected override void Initialize()
