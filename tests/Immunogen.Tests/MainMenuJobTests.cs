@@ -35,6 +35,19 @@ namespace Immunogen.Tests
             return ((StorageDeviceManager)game.Services.GetService(typeof(StorageDeviceManager))).Device;
         }
 
+        static long Brightness(TestGame game)
+        {
+            game.Step();
+            Color[] pixels = new Color[game.GraphicsDevice.PresentationParameters.BackBufferWidth * game.GraphicsDevice.PresentationParameters.BackBufferHeight];
+            game.GraphicsDevice.GetBackBufferData(pixels);
+            long sum = 0;
+            foreach (Color pixel in pixels)
+            {
+                sum += pixel.R + pixel.G + pixel.B;
+            }
+            return sum;
+        }
+
         [Fact]
         public void HighScoresListTheTableOrSayItIsEmpty()
         {
@@ -78,6 +91,11 @@ namespace Immunogen.Tests
                 Assert.Equal(8, awards.Awards.Count);
                 Assert.True(awards.IsAwardUnlocked(awards.Awards["AwardSurgeonAward"]));
                 Assert.False(awards.IsAwardUnlocked(awards.Awards["AwardTheHorizonAward"]));
+
+                // Drawn, the unlocked award is brighter than the same award locked (alpha 50).
+                long unlocked = Brightness(game);
+                awards.LoadUnlockedAwards(null, "nobody");
+                Assert.True(unlocked > Brightness(game) + 10000);
                 game.Press(Buttons.Back);
                 Assert.IsType<MainMenuScreen>(game.Focused);
             });

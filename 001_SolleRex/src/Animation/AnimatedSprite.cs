@@ -94,7 +94,7 @@ namespace SolleRex.Animation
 
 				Rectangle source = new Rectangle (frameWidth * frame, 0, frameWidth, Texture.Height);
 
-                SpriteBatch.Begin(); 
+                SpriteBatch.Begin(SpriteBlendMode.AlphaBlend); 
 
                 SpriteBatch.Draw(Texture, Position, source, new Color(Color.White, TransitionAlpha), Rotation, Origin, Scale, SpriteEffects.None, Depth);
 

@@ -88,7 +88,7 @@ namespace SolleRex.Animation
         {
             // Each sprite opens its own batch with default settings, so Depth does not order it
             // against other sprites. The order in which components draw does.
-            SpriteBatch.Begin();
+            SpriteBatch.Begin(SpriteBlendMode.AlphaBlend);
 
             // A null source rectangle draws the whole texture. The white tint keeps the texture's
             // colours and takes alpha from TransitionAlpha.

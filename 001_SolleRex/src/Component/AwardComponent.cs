@@ -161,7 +161,7 @@ namespace SolleRex.Component
                     award += Environment.NewLine + SubTitle;
                 }
 
-                this.SpriteBatch.Begin();
+                this.SpriteBatch.Begin(SpriteBlendMode.AlphaBlend);
 
                 this.SpriteBatch.Draw(this.Background, bounds, color);
                 this.SpriteBatch.Draw(recentlyUnlocked.Peek().Texture, GetIconBounds(bounds), color);

@@ -34,7 +34,7 @@ namespace SolleRex.Component
             {
                 if (ShowDropShadow)
                 {
-                    SpriteBatch.Begin();
+                    SpriteBatch.Begin(SpriteBlendMode.AlphaBlend);
                     // The shadow is drawn first at Position so the text drawn after it lands on
                     // top. Only RGB is taken from the colour; alpha always comes from
                     // TransitionAlpha so fades apply.
@@ -47,13 +47,13 @@ namespace SolleRex.Component
                     position.X += 2;
                     position.Y -= 2;
 
-                    SpriteBatch.Begin();
+                    SpriteBatch.Begin(SpriteBlendMode.AlphaBlend);
                     SpriteBatch.DrawString(font, Text, position, new Color(TextColor.R, TextColor.G, TextColor.B, TransitionAlpha), Rotation, Origin, Scale, Effects, Depth);
                     SpriteBatch.End();
                 }
                 else
                 {
-                    SpriteBatch.Begin();
+                    SpriteBatch.Begin(SpriteBlendMode.AlphaBlend);
                     SpriteBatch.DrawString(font, Text, Position, new Color(TextColor.R, TextColor.G, TextColor.B, TransitionAlpha), Rotation, Origin, Scale, Effects, Depth);
                     SpriteBatch.End();
                 }

@@ -225,7 +225,7 @@ namespace SolleRex.Screen
             }
 
             // Draw each menu entry in turn.
-            spriteBatch.Begin();
+            spriteBatch.Begin(SpriteBlendMode.AlphaBlend);
 
             for (int i = 0; i < MenuEntries.Count; i++)
             {

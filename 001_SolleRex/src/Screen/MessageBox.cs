@@ -142,7 +142,7 @@ namespace SolleRex.Screen
             Color color = new Color(Color.White, TransitionAlpha);
 
             // Draw the message box text.
-            spriteBatch.Begin();
+            spriteBatch.Begin(SpriteBlendMode.AlphaBlend);
 
             // The background is optional and fades with the text. Its box is the text plus padding
             // on each side, plus one button row. For example, 400x40 text with a 40 row and 32/16

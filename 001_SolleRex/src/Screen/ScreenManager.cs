@@ -264,7 +264,7 @@ namespace SolleRex.Screen
         {
             Viewport viewport = Game.GraphicsDevice.Viewport;
 
-            SpriteBatch.Begin();
+            SpriteBatch.Begin(SpriteBlendMode.AlphaBlend);
 
             // The alpha is cast to byte, so only 0 to 255 fades as expected. Background must be
             // set, since it is the texture tinted black.

@@ -1037,7 +1037,7 @@ namespace Immunogen.Layers
         private void DrawGameBoard()
         {
             //draw the game object textures
-            SpriteBatch.Begin();
+            SpriteBatch.Begin(SpriteBlendMode.AlphaBlend);
             SpriteBatch.Draw(gameboardTexture, Vector2.Zero, 
                 new Color(Color.White, TransitionAlpha));
             SpriteBatch.End();

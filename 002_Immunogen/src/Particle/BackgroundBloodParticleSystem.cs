@@ -287,7 +287,7 @@ namespace Immunogen.Particle
         /// <param name="gameTime">Provides a snapshot of timing values.</param>
         public override void Draw(GameTime gameTime)
         {
-            SpriteBatch.Begin();
+            SpriteBatch.Begin(SpriteBlendMode.AlphaBlend);
             Draw(gameTime, SpriteBatch);
             SpriteBatch.End();
 

@@ -204,7 +204,7 @@ namespace Immunogen.Screens
 
                 if (awardComponent.IsAwardUnlocked(award))
                 {
-                    ScreenManager.SpriteBatch.Begin();
+                    ScreenManager.SpriteBatch.Begin(SpriteBlendMode.AlphaBlend);
                     ScreenManager.SpriteBatch.Draw(award.Texture, imagePos, Color.White);
                     ScreenManager.SpriteBatch.DrawString(gameFont, award.Name, titlePositionName, Color.White);
                     ScreenManager.SpriteBatch.DrawString(smallGameFont, award.Description, descriptionPos, Color.White);
@@ -212,7 +212,7 @@ namespace Immunogen.Screens
                 }
                 else
                 {
-                    ScreenManager.SpriteBatch.Begin();
+                    ScreenManager.SpriteBatch.Begin(SpriteBlendMode.AlphaBlend);
                     // An alpha of 50 out of 255 draws locked awards at roughly a fifth of full
                     // opacity.
                     ScreenManager.SpriteBatch.Draw(award.Texture, imagePos, new Color(Color.White, (byte)50));

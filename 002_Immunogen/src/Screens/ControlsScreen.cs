@@ -94,7 +94,7 @@ namespace Immunogen.Screens
             // below it.
             backgroundPosition.Y -= 30;
 
-            spriteBatch.Begin();
+            spriteBatch.Begin(SpriteBlendMode.AlphaBlend);
             spriteBatch.Draw(background, backgroundPosition, new Color(Color.White, TransitionAlpha));
             spriteBatch.End();
 
@@ -103,7 +103,7 @@ namespace Immunogen.Screens
             continueTextPosition = (viewportSize - continueTextSize) / 2;
             // Text goes 160 pixels below center so it falls under the raised background.
             continueTextPosition.Y += 160;
-            spriteBatch.Begin();
+            spriteBatch.Begin(SpriteBlendMode.AlphaBlend);
             spriteBatch.DrawString(gameFont, Strings.GameOverScreenContinueText, continueTextPosition, new Color(Color.White, TransitionAlpha));
             spriteBatch.End();
 
@@ -112,7 +112,7 @@ namespace Immunogen.Screens
             // text.
             xboxAButtonPosition.X += 120;
             xboxAButtonPosition.Y += 10;
-            spriteBatch.Begin();
+            spriteBatch.Begin(SpriteBlendMode.AlphaBlend);
             spriteBatch.Draw(xboxAButton, xboxAButtonPosition, new Color(Color.White, TransitionAlpha));
             spriteBatch.End();
 

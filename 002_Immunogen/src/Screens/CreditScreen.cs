@@ -107,7 +107,7 @@ namespace Immunogen.Screens
             if (this.videoPlayer.IsLooped) this.videoPlayer.Stop();
 
             // draw the video
-            ScreenManager.SpriteBatch.Begin();
+            ScreenManager.SpriteBatch.Begin(SpriteBlendMode.AlphaBlend);
             // The texture is drawn only while playing, so nothing is drawn once the video has
             // stopped.
             if (this.videoPlayer.State == MediaState.Playing)

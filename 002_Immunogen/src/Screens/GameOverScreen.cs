@@ -97,7 +97,7 @@ namespace Immunogen.Screens
             Vector2 position = (viewportSize - size) / 2;
 
             // Draw our game over image
-            ScreenManager.SpriteBatch.Begin();
+            ScreenManager.SpriteBatch.Begin(SpriteBlendMode.AlphaBlend);
 
             ScreenManager.SpriteBatch.Draw(background, position, new Color(Color.White, TransitionAlpha));
 
@@ -112,7 +112,7 @@ namespace Immunogen.Screens
             continueTextPosition.Y += 50;
 
             // show the continue text
-            ScreenManager.SpriteBatch.Begin();
+            ScreenManager.SpriteBatch.Begin(SpriteBlendMode.AlphaBlend);
 
             ScreenManager.SpriteBatch.DrawString(gameFont, Strings.GameOverScreenContinueText,
             continueTextPosition, new Color(Color.White, TransitionAlpha));
@@ -128,7 +128,7 @@ namespace Immunogen.Screens
             xboxAButtonPosition.Y += 10;
 
             // show the Xbox A button
-            ScreenManager.SpriteBatch.Begin();
+            ScreenManager.SpriteBatch.Begin(SpriteBlendMode.AlphaBlend);
 
             ScreenManager.SpriteBatch.Draw(xboxAButton, xboxAButtonPosition, new Color(Color.White, TransitionAlpha));
 

@@ -158,7 +158,7 @@ namespace Immunogen.Screens
             titleText.Position = textPosition;
 
             // draw our level/score headings and the high score list
-            spriteBatch.Begin();
+            spriteBatch.Begin(SpriteBlendMode.AlphaBlend);
 
             // When the list is empty, the headings are skipped and one centered message is shown
             // instead.

@@ -79,7 +79,7 @@ namespace Immunogen.Screens
            
 
             // draw our video
-            ScreenManager.SpriteBatch.Begin();
+            ScreenManager.SpriteBatch.Begin(SpriteBlendMode.AlphaBlend);
             // A texture is requested only while the video is playing, so no frame is drawn before
             // playback starts or after it ends.
             if (videoPlayer.State == MediaState.Playing)

@@ -143,7 +143,7 @@ namespace Immunogen.Screens
                 Color color = new Color((byte)255, (byte)255, (byte)255, TransitionAlpha);
 
                 // Draw the text.
-                spriteBatch.Begin();
+                spriteBatch.Begin(SpriteBlendMode.AlphaBlend);
                 spriteBatch.DrawString(font, Strings.LoadingScreenMessageText, textPosition, color);
                 spriteBatch.End();
             }

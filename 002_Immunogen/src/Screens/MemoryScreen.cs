@@ -200,7 +200,7 @@ namespace Immunogen.Screens
                 // Centered horizontally, but vertically placed just below the last capsule's drawn
                 // row rather than the viewport center.
                 continueTextPosition.Y = capsules[capsules.Count - 1].Position.Y + offsetCell - 20;
-                spriteBatch.Begin();
+                spriteBatch.Begin(SpriteBlendMode.AlphaBlend);
                 spriteBatch.DrawString(gameFont, Strings.GameOverScreenContinueText, continueTextPosition, new Color(Color.White, TransitionAlpha));
                 spriteBatch.End();
 
@@ -209,7 +209,7 @@ namespace Immunogen.Screens
                 // font needs new values.
                 xboxAButtonPosition.X += 120;
                 xboxAButtonPosition.Y += 10;
-                spriteBatch.Begin();
+                spriteBatch.Begin(SpriteBlendMode.AlphaBlend);
                 spriteBatch.Draw(xboxAButton, xboxAButtonPosition, new Color(Color.White, TransitionAlpha));
                 spriteBatch.End();
             }
