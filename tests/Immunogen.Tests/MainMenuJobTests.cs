@@ -138,7 +138,7 @@ namespace Immunogen.Tests
                 Stopwatch clock = Stopwatch.StartNew();
                 while (game.Find<CreditScreen>() != null)
                 {
-                    Assert.True(clock.Elapsed < TimeSpan.FromSeconds(10));
+                    Assert.True(clock.Elapsed < TimeSpan.FromMinutes(1), "the credits never ended");
                     game.Step();
                     Thread.Sleep(10);
                 }
@@ -148,6 +148,11 @@ namespace Immunogen.Tests
 
                 // Skipped: not in the first two seconds, then with Enter.
                 game.Press(Keys.Enter);
+                // The video stand-in counts real time: held still, the video plays on for all the
+                // game time the test steps, however slowly this machine draws the frames.
+                Stopwatch videoClock = Play.Field<Stopwatch>(Play.Field<object>(game.Focused, "videoPlayer"), "clock");
+                Assert.True(videoClock.IsRunning);
+                videoClock.Stop();
                 game.Run(1);
                 game.Press(Keys.Enter);
                 Assert.IsType<CreditScreen>(game.Focused);

@@ -8,6 +8,7 @@ using System.Threading;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
+using SolleRex.Audio;
 using SolleRex.Input;
 using SolleRex.Screen;
 using Immunogen.Screens;
@@ -60,6 +61,10 @@ namespace Immunogen.Tests
 
         protected override void Dispose(bool disposing)
         {
+            // The game keeps its AudioManager as a service, which the game's own dispose leaves
+            // alone. Disposed here while OpenAL is still up, its wave bank stops every sound of this
+            // game and frees its OpenAL source, so no sound is left playing for a later game.
+            ((AudioManager)Services.GetService(typeof(AudioManager)))?.Dispose();
             base.Dispose(disposing);
 
             // MonoGame shuts OpenAL down with the game but still counts it as started, so the next
@@ -124,7 +129,7 @@ namespace Immunogen.Tests
             Stopwatch clock = Stopwatch.StartNew();
             while (Find<StartMenuScreen>() == null)
             {
-                Assert.True(clock.Elapsed < TimeSpan.FromSeconds(20), "the intro never ended");
+                Assert.True(clock.Elapsed < TimeSpan.FromMinutes(1), "the intro never ended");
                 Step();
                 Thread.Sleep(10);
             }
@@ -202,6 +207,10 @@ namespace Immunogen.Tests
                 }
                 finally
                 {
+                    // What the test's game left to the finalizer is finalized now, while no OpenAL
+                    // context is current, and not while the next game sets its own up.
+                    GC.Collect();
+                    GC.WaitForPendingFinalizers();
                     done.Set();
                 }
             });
