@@ -20,14 +20,28 @@ namespace Immunogen.Tests
     public class MainMenuJobTests
     {
         // Main menu entries, top down: Start Game, Tutorial, High Scores, Awards, Credits, Buy Now.
-        static void Open(TestGame game, int entry)
+        static void Open(TestGame game, int entry, bool hold = false)
         {
             for (int i = 0; i < entry; i++)
             {
                 game.Press(Keys.Down);
             }
             game.Press(Keys.Enter);
+            if (hold)
+            {
+                Stopwatch videoClock = VideoClock(game);
+                Assert.True(videoClock.IsRunning);
+                videoClock.Stop();
+            }
             game.Run(1);
+        }
+
+        /// <summary>
+        /// The real-time clock of the video stand-in on the focused screen.
+        /// </summary>
+        static Stopwatch VideoClock(TestGame game)
+        {
+            return Play.Field<Stopwatch>(Play.Field<object>(game.Focused, "videoPlayer"), "clock");
         }
 
         static StorageDevice Device(TestGame game)
@@ -131,10 +145,13 @@ namespace Immunogen.Tests
                 game.ToMainMenu();
                 AudioManager audio = (AudioManager)game.Services.GetService(typeof(AudioManager));
 
-                // Played to its end, the video gives the menu and its music back.
-                Open(game, 4);
+                // Played to its end, the video gives the menu and its music back. The video
+                // stand-in counts real time, so its clock is held while the test steps game time,
+                // however slowly this machine draws the frames.
+                Open(game, 4, hold: true);
                 Assert.IsType<CreditScreen>(game.Focused);
                 Assert.Null(Play.Field<Cue>(audio, "musicCue"));
+                VideoClock(game).Start();
                 Stopwatch clock = Stopwatch.StartNew();
                 while (game.Find<CreditScreen>() != null)
                 {
@@ -147,13 +164,7 @@ namespace Immunogen.Tests
                 Assert.Equal("BloodCloth", Play.Field<Cue>(audio, "musicCue").Name);
 
                 // Skipped: not in the first two seconds, then with Enter.
-                game.Press(Keys.Enter);
-                // The video stand-in counts real time: held still, the video plays on for all the
-                // game time the test steps, however slowly this machine draws the frames.
-                Stopwatch videoClock = Play.Field<Stopwatch>(Play.Field<object>(game.Focused, "videoPlayer"), "clock");
-                Assert.True(videoClock.IsRunning);
-                videoClock.Stop();
-                game.Run(1);
+                Open(game, 0, hold: true);
                 game.Press(Keys.Enter);
                 Assert.IsType<CreditScreen>(game.Focused);
                 game.Run(1.1);
