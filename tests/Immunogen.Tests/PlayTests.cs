@@ -1,12 +1,16 @@
+using System.Collections.Generic;
 using System.Linq;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
+using SolleRex.Animation;
 using SolleRex.Component;
+using SolleRex.Particle;
 using Immunogen.Actors;
 using Immunogen.Components;
 using Immunogen.Layers;
+using Immunogen.Particle;
 using Immunogen.Screens;
 using Xunit;
 
@@ -127,6 +131,17 @@ namespace Immunogen.Tests
                 Assert.False(bonus.Visible);
                 Assert.Equal(3, play.LifeGauge.SyringeCount);
 
+                // The syringe animation plays up to its last frame, then stops.
+                AnimatedSprite animation = Play.Field<AnimatedSprite>(play.Board, "bonus");
+                int lastFrame = 0;
+                for (int i = 0; i < 120 && animation.State == AnimationState.Playing; i++)
+                {
+                    lastFrame = Play.Field<int>(animation, "frame");
+                    game.Step();
+                }
+                Assert.Equal(AnimationState.Stopped, animation.State);
+                Assert.Equal(animation.FrameCount - 1, lastFrame);
+
                 // Down to one syringe: the music gives way to the heartbeat.
                 play.Pad(new[] { Buttons.A });
                 play.LetThrough(play.Virus());
@@ -135,6 +150,47 @@ namespace Immunogen.Tests
                 Cue heartbeat = Play.Field<Cue>(play.Board, "heartbeatCue");
                 Assert.True(heartbeat.IsPlaying);
                 Assert.False(Play.Field<Cue>(play.Board, "backgroundMusicCue").IsPlaying);
+
+                // Paused and resumed, the heartbeat goes on alone.
+                game.Press(Keys.Escape);
+                game.Press(Keys.Enter);
+                Assert.False(play.Board.IsPaused);
+                Assert.True(heartbeat.IsPlaying);
+                Assert.False(Play.Field<Cue>(play.Board, "backgroundMusicCue").IsPlaying);
+            });
+        }
+
+        [Fact]
+        public void BloodCellsRiseFromTheWholeBottomEdge()
+        {
+            GameRunner.Run(game =>
+            {
+                Play play = new Play(game, GameDifficulty.Easy);
+                BackgroundBloodParticleSystem blood = Play.Field<BackgroundBloodParticleSystem>(play.Board, "redBloodSystem");
+                AnimatedParticle[] cells = Play.Field<AnimatedParticle[]>(blood, "particles");
+
+                // A cell moves one frame a frame, and its sprite is drawn where it is.
+                AnimatedParticle cell = cells.First(c => c.IsAlive && c.Position.Y > blood.TopLeft.Y + 100);
+                float age = cell.Age;
+                game.Step();
+                Assert.Equal(age + (float)TestGame.Frame, cell.Age, 4);
+                Assert.Equal(cell.Position, cell.Sprite.Position);
+
+                // New cells come up anywhere along the bottom edge, the right quarter too.
+                foreach (AnimatedParticle each in cells)
+                {
+                    each.IsAlive = false;
+                }
+                Play.SetField(blood, "activeParticles", 0);
+                List<float> spawned = new List<float>();
+                for (int i = 0; i < 300; i++)
+                {
+                    game.Step();
+                    spawned.AddRange(cells.Where(c => c.IsAlive && c.Age == 0).Select(c => c.Position.X));
+                }
+                Assert.True(spawned.Count >= 50);
+                Assert.All(spawned, x => Assert.InRange(x, blood.TopLeft.X, blood.BottomRight.X));
+                Assert.Contains(spawned, x => x > blood.BottomRight.X - (blood.BottomRight.X - blood.TopLeft.X) / 4);
             });
         }
 

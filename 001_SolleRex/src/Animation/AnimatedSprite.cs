@@ -64,14 +64,14 @@ namespace SolleRex.Animation
 					// ... go to the next frame.
 					frame++;
 
-					// Looping wraps the frame by modulo. A non-looping sprite stops and rewinds to
-					// frame 0 once it reaches index FrameCount - 1.
+					// Looping wraps the frame by modulo. A non-looping sprite shows its last frame,
+					// then stops and rewinds to frame 0 once it goes past it.
 					if (Loop) {
 						// If we've gone passed our last frame, go back to the beginning.
 						frame %= FrameCount;
 					} else {
-						// If we've gone passed our last frame, go to the last frame and stop.
-						if (frame == FrameCount - 1) {
+						// If we've gone passed our last frame, go back to the first and stop.
+						if (frame == FrameCount) {
 							frame = 0;
 							this.Stop ();
 						}
@@ -96,7 +96,7 @@ namespace SolleRex.Animation
 
                 SpriteBatch.Begin(SpriteBlendMode.AlphaBlend); 
 
-                SpriteBatch.Draw(Texture, Position, source, new Color(Color.White, TransitionAlpha), Rotation, Origin, Scale, SpriteEffects.None, Depth);
+                SpriteBatch.Draw(Texture, Position, source, new Color(Color, TransitionAlpha), Rotation, Origin, Scale, SpriteEffects.None, Depth);
 
                 SpriteBatch.End();
 			}

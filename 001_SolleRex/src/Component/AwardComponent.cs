@@ -100,6 +100,7 @@ namespace SolleRex.Component
         public override void Initialize()
         {
             this.Background = new Texture2D(this.Game.GraphicsDevice, 1, 1);
+            this.Background.SetData(new[] { Color.White });
             this.Font = this.Content.Load<SpriteFont>("Fonts\\Default");
 
             base.Initialize();

@@ -33,8 +33,6 @@ namespace SolleRex.Particle
             Sprite.Position = Position;
             Sprite.Rotation = Rotatation;
             Sprite.Scale = Size;
-
-            base.Update(gameTime);
         }
     }
 }

@@ -110,7 +110,7 @@ namespace SolleRex.Screen
             if (ShowButtons)
             {
                 confirmButtonSize = Font.MeasureString(ConfirmText);
-                confirmButtonSize.X = confirmButtonSize.X + cancelTexture.Width;
+                confirmButtonSize.X = confirmButtonSize.X + confirmTexture.Width;
 
                 cancelButtonSize = Font.MeasureString(CancelText);
                 cancelButtonSize.X = cancelButtonSize.X + cancelTexture.Width;

@@ -217,13 +217,17 @@ namespace SolleRex.Screen
         public void AddScreen(GameScreen screen, PlayerIndex? controllingPlayer)
         {
             // The screen is initialized and loaded before it joins the list, so its first Update
-            // already has content. Appending it makes it the topmost screen.
+            // already has content; a screen added before the manager's first LoadContent is left
+            // to that call. Appending it makes it the topmost screen.
             screen.ControllingPlayer = controllingPlayer;
             screen.ScreenManager = this;
             screen.IsExiting = false;
 
-            screen.Initialize();
-            screen.LoadContent();
+            if (isScreensInitialized)
+            {
+                screen.Initialize();
+                screen.LoadContent();
+            }
 
             screens.Add(screen);
         }

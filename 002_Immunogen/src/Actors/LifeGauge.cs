@@ -117,9 +117,6 @@ namespace Immunogen.Actors
                 position.X += 50;
             }
 
-            // Position is left at the end of the row, so the next draw starts 50 pixels per
-            // syringe further right unless the owner resets it each frame.
-            Position = position;
             base.Draw(gameTime);
         }
 

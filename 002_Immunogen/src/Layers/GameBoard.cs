@@ -374,14 +374,15 @@ namespace Immunogen.Layers
                 {
                     #region if false, resume playing audio cues
                     // Music that was paused by this setter resumes. A cue that was stopped, or
-                    // that finished while paused, is replaced by a new random song instead.
+                    // that finished while paused, is replaced by a new random song instead,
+                    // unless the heartbeat that stopped it resumes.
                     if (backgroundMusicCue != null)
                     {
                         if (backgroundMusicCue.IsPaused)
                         {
                             backgroundMusicCue.Resume();
                         }
-                        else
+                        else if (heartbeatCue == null || !heartbeatCue.IsPaused)
                         {
                             PlayNextBackgroundMusic();
                         }
@@ -455,8 +456,8 @@ namespace Immunogen.Layers
             backgroundCueNames.Add("JF - Calm and Blue");
             backgroundCueNames.Add("JF - Untitled");
             backgroundCueNames.Add("JF 2007");
-            // Seeded from the current second, so the result repeats within the same second. Every
-            // Random created in Initialize gets the same seed, so their sequences start from the
+            // Seeded from the current second, so the result repeats within the same second. The
+            // song and virus generators get the same seed, so their sequences start from the
             // same values.
             backgroundMusicRandomIndex = new Random(DateTime.Now.Second);
             #endregion
@@ -549,7 +550,7 @@ namespace Immunogen.Layers
             #endregion
 
             // virus randomization
-            virusXPositionRandom = new Random(DateTime.Now.Second);
+            virusXPositionRandom = new Random();
 
             // The player needs the memory screen to set up their game board
             memoryScreen = new MemoryScreen(Game);

@@ -20,6 +20,7 @@ namespace Immunogen.Particle
 
         private int activeParticles = 0;
         private int lastCreatedParticle = 0;
+        private float particlesToCreate = 0;
 
         private ParticleSettings settings;
         private AnimatedParticle[] particles;
@@ -171,9 +172,9 @@ namespace Immunogen.Particle
             float halfWidth = (bottomRight.X - topLeft.X) / 2;
             float centerPointX = halfWidth + topLeft.X;
             
-            // The X centre is halved, so with a 0..1280 area new particles spawn around X = 320
-            // with a 640 spread, not around the true centre of 640.
-            settings.StartPosition = new Vector2(centerPointX / 2, bottomRight.Y);
+            // New particles spawn along the whole bottom edge: with a 0..1280 area, around X = 640
+            // with a 640 spread.
+            settings.StartPosition = new Vector2(centerPointX, bottomRight.Y);
             // Zero vertical range: every recycled particle starts exactly on the bottom edge.
             settings.StartRange = new Vector2(halfWidth, 0);
             settings.MinimumSize = 0.2f;
@@ -247,8 +248,11 @@ namespace Immunogen.Particle
             //This is a valid call if we're repeating the particle system.
             if (settings.Repeat)
             {
-                //determine how many we should generate based on the time delta.
-                int numParticles = (int)(settings.ParticlesPerSecond * Math.Ceiling(timeDelta));
+                //determine how many we should generate based on the time delta; the fractions
+                //left over carry on to the next frames.
+                particlesToCreate += settings.ParticlesPerSecond * timeDelta;
+                int numParticles = (int)particlesToCreate;
+                particlesToCreate -= numParticles;
                 // don't create more particles than space is available.
                 int availableParticleSpots = settings.MaxParticles - activeParticles;
                 if (numParticles > availableParticleSpots)

@@ -131,8 +131,8 @@ namespace Immunogen.Screens
                 backgroundTextures.Add(Content.Load<Texture2D>("Screens\\GameBackground" + i));
             }
 
-            // Next(1, 30) returns 1 to 29, so slot 0 (GameBackground1) is never picked here.
-            backgroundTexture = backgroundTextures[randomBackgroundIndex.Next(1,30)];
+            // Next(0, 30) returns 0 to 29, so any of the 30 backgrounds can be picked.
+            backgroundTexture = backgroundTextures[randomBackgroundIndex.Next(0,30)];
 
             // Awards and high scores are read before play starts so that anything unlocked or
             // ranked during this game is merged with what was stored.
@@ -268,9 +268,9 @@ namespace Immunogen.Screens
 
         protected void gameBoard_LevelChanged(object sender, EventArgs e)
         {
-            // Uses the same 1 to 29 range as LoadContent, so the new background can be the one
+            // Uses the same 0 to 29 range as LoadContent, so the new background can be the one
             // already showing.
-            backgroundTexture = backgroundTextures[randomBackgroundIndex.Next(1, 30)];
+            backgroundTexture = backgroundTextures[randomBackgroundIndex.Next(0, 30)];
         }
 
         protected void gameBoard_ShowBuyNowScreen(object sender, EventArgs e)

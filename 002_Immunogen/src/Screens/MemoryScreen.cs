@@ -89,6 +89,19 @@ namespace Immunogen.Screens
             xboxAButton = Content.Load<Texture2D>("Graphics\\XboxControllerButtonA");
             base.LoadContent();
         }
+
+        /// <summary>
+        /// Releases the sprite batch that Initialize made.
+        /// </summary>
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && spriteBatch != null)
+            {
+                spriteBatch.Dispose();
+            }
+
+            base.Dispose(disposing);
+        }
         #endregion
 
         #region Update and Draw
@@ -197,9 +210,9 @@ namespace Immunogen.Screens
                 Vector2 continueTextPosition = viewportSize;
                 Vector2 continueTextSize = gameFont.MeasureString(Strings.GameOverScreenContinueText);
                 continueTextPosition = (viewportSize - continueTextSize) / 2;
-                // Centered horizontally, but vertically placed just below the last capsule's drawn
-                // row rather than the viewport center.
-                continueTextPosition.Y = capsules[capsules.Count - 1].Position.Y + offsetCell - 20;
+                // Centered horizontally, but vertically placed just below the last capsule's row
+                // rather than the viewport center.
+                continueTextPosition.Y = position.Y + offsetCell - 20;
                 spriteBatch.Begin(SpriteBlendMode.AlphaBlend);
                 spriteBatch.DrawString(gameFont, Strings.GameOverScreenContinueText, continueTextPosition, new Color(Color.White, TransitionAlpha));
                 spriteBatch.End();
