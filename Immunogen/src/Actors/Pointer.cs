@@ -60,11 +60,11 @@ namespace Immunogen.Actors
         #region Animation
 
         const int NormalFrameCount = 8;
-        const float NormalTimePerFame = 0.1f;
+        const float NormalTimePerFrame = 0.1f;
         const int DisappearingFrameCount = 3;
-        const float DisappearingTimePerFame = 0.1f;
+        const float DisappearingTimePerFrame = 0.1f;
         const int ReappearingFrameCount = 3;
-        const float ReappearingTimePerFame = 0.1f;
+        const float ReappearingTimePerFrame = 0.1f;
 
         Texture2D normalPointerTexture;
         Texture2D disappearingPointerTexture;
@@ -114,7 +114,7 @@ namespace Immunogen.Actors
             normalPointerSprite = new AnimatedSprite(Game, normalPointerTexture);
             normalPointerSprite.Initialize();
             normalPointerSprite.FrameCount = NormalFrameCount;
-            normalPointerSprite.TimePerFrame = NormalTimePerFame;
+            normalPointerSprite.TimePerFrame = NormalTimePerFrame;
             normalPointerSprite.Play();
 
             // Load and initialize disappearing animated pointer component
@@ -124,7 +124,7 @@ namespace Immunogen.Actors
             // Plays once per pickup instead of looping.
             disappearingPointerSprite.Loop = false;
             disappearingPointerSprite.FrameCount = DisappearingFrameCount;
-            disappearingPointerSprite.TimePerFrame = DisappearingTimePerFame;
+            disappearingPointerSprite.TimePerFrame = DisappearingTimePerFrame;
 
             base.Initialize();
         }

@@ -18,7 +18,7 @@ namespace Immunogen.Actors
         /// Every virus strip has 12 frames at 0.05 s each, a 0.6 s loop.
         /// </summary>
         private const int FrameCount = 12;
-        private const float TimePerFame = .05F;
+        private const float TimePerFrame = .05F;
 
         /// <summary>
         /// The {0} is filled with the virus number, so each number needs its regular, Red and White
@@ -145,7 +145,7 @@ namespace Immunogen.Actors
 
             this.virus = new AnimatedSprite(this.Game, this.regularTexture);
             virus.FrameCount = FrameCount;
-            virus.TimePerFrame = TimePerFame;
+            virus.TimePerFrame = TimePerFrame;
             virus.Initialize();
             // Play starts at once so the sprite animates from the first frame on screen.
             virus.Play();
@@ -156,7 +156,7 @@ namespace Immunogen.Actors
 
             this.virusRed = new AnimatedSprite(this.Game, this.redTexture);
             virusRed.FrameCount = FrameCount;
-            virusRed.TimePerFrame = TimePerFame;
+            virusRed.TimePerFrame = TimePerFrame;
             // Red and white start hidden, matching the Normal default state.
             virusRed.Visible = false;
             virusRed.Initialize();
@@ -167,7 +167,7 @@ namespace Immunogen.Actors
 
             this.virusWhite = new AnimatedSprite(this.Game, this.whiteTexture);
             virusWhite.FrameCount = FrameCount;
-            virusWhite.TimePerFrame = TimePerFame;
+            virusWhite.TimePerFrame = TimePerFrame;
             virusWhite.Visible = false;
             virusWhite.Initialize();
             virusWhite.Play();

@@ -15,7 +15,7 @@ namespace Immunogen.Components
         #region Member Variables For Awards
 
         private Texture2D basicAwardTexture;
-        private Texture2D bronzewAwardTexture;
+        private Texture2D bronzeAwardTexture;
         private Texture2D silverAwardTexture;
         private Texture2D goldAwardTexture;
 
@@ -47,14 +47,14 @@ namespace Immunogen.Components
             Awards.Add(awardItem);
 
             // 2 bronze
-            bronzewAwardTexture = Content.Load<Texture2D>(@"Graphics\AwardBronze");
-            awardItem = new Award(bronzewAwardTexture);
+            bronzeAwardTexture = Content.Load<Texture2D>(@"Graphics\AwardBronze");
+            awardItem = new Award(bronzeAwardTexture);
             awardItem.Key = "AwardRegisteredNurseAward";
             awardItem.Name = Strings.AwardRegisteredNurseAwardName;
             awardItem.Description = Strings.AwardRegisteredNurseAwardDesc;
             Awards.Add(awardItem);
 
-            awardItem = new Award(bronzewAwardTexture);
+            awardItem = new Award(bronzeAwardTexture);
             awardItem.Key = "AwardSurgeonAward";
             awardItem.Name = Strings.AwardSurgeonAwardName;
             awardItem.Description = Strings.AwardSurgeonAwardDesc;

@@ -731,7 +731,7 @@ namespace Immunogen.Layers
             // See Draw() and comments for more information
             redBloodSystem.LoadDrawableComponentContent();
 
-            memoryScreen.LoadMemeoryScreen();
+            memoryScreen.LoadMemoryScreen();
 
             base.LoadContent();
         }

@@ -172,7 +172,7 @@ namespace Immunogen.Screens
             Vector2 descriptionPos = titlePositionName;
             Vector2 imagePos = titlePositionName;
             
-            float xAwardNameOrigion = titlePositionName.X;
+            float xAwardNameOrigin = titlePositionName.X;
             float xIncreaseValue = 300f;
             float yIncreaseValue = 20f;
 
@@ -187,10 +187,10 @@ namespace Immunogen.Screens
             {
                 Award award = this.awardComponent.Awards[i - 1];
                 if ((i % 2) == 0)
-                    titlePositionName.X = xAwardNameOrigion + awardNameSize.X + xIncreaseValue;
+                    titlePositionName.X = xAwardNameOrigin + awardNameSize.X + xIncreaseValue;
                 else
                 {
-                    titlePositionName.X = xAwardNameOrigion;
+                    titlePositionName.X = xAwardNameOrigin;
                     titlePositionName.Y = titlePositionName.Y + (awardNameSize.Y + yIncreaseValue);
                 }
                 descriptionPos = titlePositionName;

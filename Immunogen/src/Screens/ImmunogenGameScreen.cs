@@ -140,7 +140,7 @@ namespace Immunogen.Screens
 
             LoadHighScores();
 
-            memoryScreen.LoadMemeoryScreen();
+            memoryScreen.LoadMemoryScreen();
 
             base.LoadContent();
         }

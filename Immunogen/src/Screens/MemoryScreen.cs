@@ -76,7 +76,7 @@ namespace Immunogen.Screens
         /// <summary>
         /// Lets the owner load the button texture on demand, since LoadContent is protected.
         /// </summary>
-        public void LoadMemeoryScreen()
+        public void LoadMemoryScreen()
         {
             LoadContent();
         }

@@ -31,7 +31,7 @@ namespace SolleRex.Particle
             // Sprite must be set before the first Update, or this throws NullReferenceException.
             // The sprite follows the particle's position, rotation and size.
             Sprite.Position = Position;
-            Sprite.Rotation = Rotatation;
+            Sprite.Rotation = Rotation;
             Sprite.Scale = Size;
         }
     }

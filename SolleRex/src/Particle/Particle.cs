@@ -13,7 +13,7 @@ namespace SolleRex.Particle
         public float Size { get; set; }
         float lifetime;
         public float Age { get { return age; } }
-        public float Rotatation { get; set; }
+        public float Rotation { get; set; }
         public Vector2 Velocity { get; set; }
         public Vector2 Acceleration { get; set; }
         public Vector2 Position { get; set; }
@@ -44,7 +44,7 @@ namespace SolleRex.Particle
 
             Size = RandomUtils.RandomFloat(settings.MinimumSize, settings.MaximumSize);
 
-            Rotatation = RandomUtils.RandomFloat(0, settings.MaxRotation);
+            Rotation = RandomUtils.RandomFloat(0, settings.MaxRotation);
 
             lifetime = RandomUtils.RandomFloat(settings.MinimumLifetime, settings.MaximumLifetime);
         }
