@@ -1066,11 +1066,11 @@ namespace Immunogen.Layers
                     Level.ToString());
 
                 Viewport viewport = ScreenManager.GraphicsDevice.Viewport;
-                Vector2 viewPortMiddle = new Vector2(
+                Vector2 viewportSize = new Vector2(
                     viewport.Width, 
                     viewport.Height);
                 Vector2 text = gameFont.MeasureString(levelScreenText.Text);
-                Vector2 textPosition = (viewPortMiddle - text) / 2;
+                Vector2 textPosition = (viewportSize - text) / 2;
 
                 // Set text component position to determined position and draw
                 levelScreenText.Position = textPosition;
@@ -1103,11 +1103,11 @@ namespace Immunogen.Layers
                 levelScreenText.Text = Strings.GameBoardReadyText;
 
                 Viewport viewport = ScreenManager.GraphicsDevice.Viewport;
-                Vector2 viewPortMiddle = new Vector2(
+                Vector2 viewportSize = new Vector2(
                     viewport.Width,
                     viewport.Height);
                 Vector2 text = gameFont.MeasureString(levelScreenText.Text);
-                Vector2 textPosition = (viewPortMiddle - text) / 2;
+                Vector2 textPosition = (viewportSize - text) / 2;
 
                 // Clear active viruses
                 activeViruses.Clear();

@@ -152,17 +152,17 @@ namespace Immunogen.Screens
             titleText.Position = titlePos;
 
             // Draw awards
-            string size = string.Empty;
+            string firstAwardName = string.Empty;
             // Only the first award's name is measured, and that size spaces every row and column.
             // With no awards the string stays empty, the measured size is zero, and the loop below
             // draws nothing.
             foreach (Award award in this.awardComponent.Awards)
             {
-                size = award.Name;
+                firstAwardName = award.Name;
                 break;
             }
 
-            Vector2 awardNameSize = gameFont.MeasureString(size);
+            Vector2 awardNameSize = gameFont.MeasureString(firstAwardName);
 
             // The start point centres the first name, then moves 290 left and 200 up. This leaves
             // room for the image drawn to the left of each name.
@@ -177,8 +177,8 @@ namespace Immunogen.Screens
             float yIncreaseValue = 20f;
 
             // description and image offsets
-            const int xSpriteBatchHnH = 50;
-            const int xSpriteBatchHnW = 100;
+            const int descriptionOffsetY = 50;
+            const int imageOffsetX = 100;
 
             // Odd i starts a new row in the left column and moves Y down by one name height plus
             // 20 before drawing, so even the first award sits one row below the start point. Even
@@ -195,11 +195,11 @@ namespace Immunogen.Screens
                 }
                 descriptionPos = titlePositionName;
                 // The description sits 50 below its name.
-                descriptionPos.Y = descriptionPos.Y + xSpriteBatchHnH;
+                descriptionPos.Y = descriptionPos.Y + descriptionOffsetY;
 
                 imagePos = titlePositionName;
                 // The image sits 100 left of and 10 above its name.
-                imagePos.X = imagePos.X - xSpriteBatchHnW;
+                imagePos.X = imagePos.X - imageOffsetX;
                 imagePos.Y = imagePos.Y - 10;
 
                 if (awardComponent.IsAwardUnlocked(award))

@@ -350,63 +350,63 @@ namespace SolleRex.Component
         {
             PresentationParameters pp = this.Game.GraphicsDevice.PresentationParameters;
 
-            int leftUp = (int)(pp.BackBufferWidth * 0.1f);
-            int topUp = (int)(pp.BackBufferHeight * 0.1f);
+            int marginX = (int)(pp.BackBufferWidth * 0.1f);
+            int marginY = (int)(pp.BackBufferHeight * 0.1f);
 
             Rectangle rectangle = new Rectangle(0, 0, Background.Width, Background.Height);
 
-            int top = topUp;
-            int middleUp = (pp.BackBufferHeight / 2) - (rectangle.Height / 2);
-            int middleDown = (pp.BackBufferHeight) - topUp - rectangle.Height;
-            int middleRight = leftUp;
+            int topY = marginY;
+            int centerY = (pp.BackBufferHeight / 2) - (rectangle.Height / 2);
+            int bottomY = (pp.BackBufferHeight) - marginY - rectangle.Height;
+            int leftX = marginX;
             int centerX = (pp.BackBufferWidth / 2) - (rectangle.Width / 2);
-            int middleLeft = (pp.BackBufferWidth) - leftUp - rectangle.Width;
+            int rightX = (pp.BackBufferWidth) - marginX - rectangle.Width;
 
             switch (Guide.NotificationPosition)
             {
                 case NotificationPosition.TopLeft:
-                    rectangle.X = middleRight;
-                    rectangle.Y = top;
+                    rectangle.X = leftX;
+                    rectangle.Y = topY;
                     break;
 
                 case NotificationPosition.TopCenter:
                     rectangle.X = centerX;
-                    rectangle.Y = top;
+                    rectangle.Y = topY;
                     break;
 
                 case NotificationPosition.TopRight:
-                    rectangle.X = middleLeft;
-                    rectangle.Y = top;
+                    rectangle.X = rightX;
+                    rectangle.Y = topY;
                     break;
 
                 case NotificationPosition.CenterLeft:
-                    rectangle.X = middleRight;
-                    rectangle.Y = middleUp;
+                    rectangle.X = leftX;
+                    rectangle.Y = centerY;
                     break;
 
                 case NotificationPosition.Center:
                     rectangle.X = centerX;
-                    rectangle.Y = middleUp;
+                    rectangle.Y = centerY;
                     break;
 
                 case NotificationPosition.CenterRight:
-                    rectangle.X = middleLeft;
-                    rectangle.Y = middleUp;
+                    rectangle.X = rightX;
+                    rectangle.Y = centerY;
                     break;
 
                 case NotificationPosition.BottomLeft:
-                    rectangle.X = middleRight;
-                    rectangle.Y = middleDown;
+                    rectangle.X = leftX;
+                    rectangle.Y = bottomY;
                     break;
 
                 case NotificationPosition.BottomCenter:
                     rectangle.X = centerX;
-                    rectangle.Y = middleDown;
+                    rectangle.Y = bottomY;
                     break;
 
                 case NotificationPosition.BottomRight:
-                    rectangle.X = middleLeft;
-                    rectangle.Y = middleDown;
+                    rectangle.X = rightX;
+                    rectangle.Y = bottomY;
                     break;
             }
 
