@@ -215,9 +215,9 @@ namespace Immunogen.Screens
                     ScreenManager.SpriteBatch.Begin(SpriteBlendMode.AlphaBlend);
                     // An alpha of 50 out of 255 draws locked awards at roughly a fifth of full
                     // opacity.
-                    ScreenManager.SpriteBatch.Draw(award.Texture, imagePos, new Color(Color.White, (byte)50));
-                    ScreenManager.SpriteBatch.DrawString(gameFont, award.Name, titlePositionName, new Color(Color.White, (byte)50));
-                    ScreenManager.SpriteBatch.DrawString(smallGameFont, award.Description, descriptionPos, new Color(Color.White, (byte)50));
+                    ScreenManager.SpriteBatch.Draw(award.Texture, imagePos, new Color(Color.White, 50));
+                    ScreenManager.SpriteBatch.DrawString(gameFont, award.Name, titlePositionName, new Color(Color.White, 50));
+                    ScreenManager.SpriteBatch.DrawString(smallGameFont, award.Description, descriptionPos, new Color(Color.White, 50));
                     ScreenManager.SpriteBatch.End();
                 }
             }

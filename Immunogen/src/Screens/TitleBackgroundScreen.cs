@@ -123,7 +123,7 @@ namespace Immunogen.Screens
             spriteBatch.Begin(SpriteBlendMode.AlphaBlend);
             spriteBatch.Draw(logoTexture, posFirstLogo, rectFirstLogo, Color.White);
             // Only the glow layer takes the pulsing alpha; the base layer stays fully opaque.
-            spriteBatch.Draw(logoTexture, posSecondLogo, rectSecondLogo, new Color(Color.White, (byte)MathHelper.Clamp((float)glowingLogoAlphaValue, 0, 255)));
+            spriteBatch.Draw(logoTexture, posSecondLogo, rectSecondLogo, new Color(Color.White, MathHelper.Clamp(glowingLogoAlphaValue, 0, 255)));
             spriteBatch.End();
 
             // call the base

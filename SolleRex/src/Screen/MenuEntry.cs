@@ -113,11 +113,11 @@ namespace SolleRex.Screen
             float fadeSpeed = (float)gameTime.ElapsedGameTime.TotalSeconds * 4;
             if (isSelected)
             {
-                SelectionFade = (float)Math.Min(SelectionFade + fadeSpeed, 1);
+                SelectionFade = Math.Min(SelectionFade + fadeSpeed, 1);
             }
             else
             {
-                SelectionFade = (float)Math.Max(SelectionFade - fadeSpeed, 0);
+                SelectionFade = Math.Max(SelectionFade - fadeSpeed, 0);
             }
         }
 

@@ -29,7 +29,7 @@ namespace SolleRex.Utilities
         /// </summary>
         public static float RandomFloat(float min, float max)
         {
-            return (float)RandomDouble((double)(min), (double)(max));
+            return (float)RandomDouble(min, max);
         }
 
         /// <summary>
