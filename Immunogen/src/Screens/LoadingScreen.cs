@@ -16,7 +16,7 @@ namespace Immunogen.Screens
     {
         /// <summary>
         /// Services are resolved in Initialize; awardComponent and storageDeviceManager are fetched
-        /// but not used in the code shown.
+        /// but not used.
         /// </summary>
         private AudioManager audioManager;
         private ImmunogenAwardComponent awardComponent;
